@@ -132,16 +132,16 @@ namespace UnityEngine
 
     public static class Input
     {
-        private static HashSet<string> held = new HashSet<string>();
-        private static HashSet<string> previous = new HashSet<string>();
+        private static ICollection<string> held = new List<string>();
+        private static ICollection<string> previous = new List<string>();
         private static Dictionary<string, float> axes = new Dictionary<string, float>();
 
         // The host calls this once a frame, before the scripts' Update.
-        public static void SetFrame(IEnumerable<string> buttons, Dictionary<string, float> axisValues)
+        public static void SetFrame(ICollection<string> buttons, Dictionary<string, float> axisValues)
         {
             previous = held;
-            held = new HashSet<string>(buttons);
-            axes = new Dictionary<string, float>(axisValues);
+            held = buttons;
+            axes = axisValues;
         }
 
         public static bool GetButtonDown(string buttonName)
