@@ -3,12 +3,8 @@ using UnityEngine;
 
 namespace TMPro
 {
-    public class TMP_Text : Component
+    public class TextMeshProUGUI : Component
     {
         public string text { get; set; }
-    }
-
-    public class TextMeshProUGUI : TMP_Text
-    {
     }
 }

@@ -92,7 +92,7 @@ public class GameController : MonoBehaviour
         {
             if (gameMode == MODE.Timed)
             {
-                ((TMP_Text)timerText).text = "Time Remaining " + ((int)(30 - gameTimer.ElapsedMilliseconds / 1000d)).ToString();
+                timerText.text = "Time Remaining " + ((int)(30 - gameTimer.ElapsedMilliseconds / 1000d)).ToString();
                 if (gameTimer.ElapsedMilliseconds / 1000d >= 30)
                 {
                     EndGame();
@@ -225,16 +225,16 @@ public class GameController : MonoBehaviour
 
         double avg = (double)avgTime / 1000;
 
-        double accuracy = (int)(((double)numCorrect / (double)(numCorrect + numIncorrect)) * 10000) / 100d;
+        double accuracy = (int)(((double)numCorrect / (numCorrect + numIncorrect)) * 10000) / 100d;
 
         String accText = "Accuracy: " + accuracy + "%";
         String corText = "Correct: " + numCorrect;
         String incorText = "Incorrect: " + numIncorrect;
         String aveText = "Average Time: " + avg + " Seconds";
-        ((TMP_Text)accuracyText).text = accText;
-        ((TMP_Text)correct).text = corText;
-        ((TMP_Text)incorrect).text = incorText;
-        ((TMP_Text)averageTime).text = aveText;
+        accuracyText.text = accText;
+        correct.text = corText;
+        incorrect.text = incorText;
+        averageTime.text = aveText;
         gameOverlay.SetActive(false);
         endScreen.SetActive(true);
         accuracyObject.SetActive(!gameMode.Equals(MODE.Unlimited));
