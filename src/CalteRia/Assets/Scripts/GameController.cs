@@ -227,14 +227,10 @@ public class GameController : MonoBehaviour
 
         double accuracy = (int)(((double)numCorrect / (numCorrect + numIncorrect)) * 10000) / 100d;
 
-        String accText = "Accuracy: " + accuracy + "%";
-        String corText = "Correct: " + numCorrect;
-        String incorText = "Incorrect: " + numIncorrect;
-        String aveText = "Average Time: " + avg + " Seconds";
-        accuracyText.text = accText;
-        correct.text = corText;
-        incorrect.text = incorText;
-        averageTime.text = aveText;
+        accuracyText.text = "Accuracy: " + accuracy + "%";
+        correct.text = "Correct: " + numCorrect;
+        incorrect.text = "Incorrect: " + numIncorrect;
+        averageTime.text = "Average Time: " + avg + " Seconds";
         gameOverlay.SetActive(false);
         endScreen.SetActive(true);
         accuracyObject.SetActive(!gameMode.Equals(MODE.Unlimited));
